@@ -43,6 +43,8 @@ namespace data_access.tests
             var file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "test.db");
             var connection = new Connection(new DataBaseConfig(EnumDataBase.SqLite, $"Data Source={file}"), Settings, new Log());
             connection.StartConnection();
+            // Outra instância, com outra Database, não pode tomar a conexão da primeira
+            _ = new Connection(new DataBaseConfig(EnumDataBase.SqLite, "Data Source=:memory:"), Settings, new Log());
             var p = connection.GetPrefixedParam();
 
             connection.ExecuteQuery("CREATE TABLE item (id INTEGER, name VARCHAR(40))", Array.Empty<DatabaseVariable>());

@@ -18,8 +18,7 @@ namespace Database.Lib
     /// </summary>
     public class Connection : IConnection
     {
-        [ThreadStatic()]
-        private static DbConnection _connection;
+        private DbConnection _connection;
         private readonly string _connectionString;
         private readonly EnumDataBase _idfDatabase;
         private readonly ILog _logger;
